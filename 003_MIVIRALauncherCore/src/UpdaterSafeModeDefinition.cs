@@ -1,0 +1,7 @@
+namespace MIVIRA.Launcher.Core
+{
+    public class UpdaterSafeModeDefinition
+    {
+        public string ExecutableToRun { get; set; }
+    }
+}

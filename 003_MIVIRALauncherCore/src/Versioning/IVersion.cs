@@ -1,0 +1,8 @@
+using System;
+
+namespace MIVIRA.Launcher.Core.Versioning
+{
+    public interface IVersion : IComparable<IVersion>
+    {
+    }
+}
