@@ -618,6 +618,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
                     }
                     else
                     {
+                        StartExeAppButton.Dispatcher.Invoke(() => StartExeAppButton.IsEnabled = true);
                         UpdateStatusLine1.Dispatcher.Invoke(() =>
                         {
                             UpdateStatusLine1.SetResourceReference(ContentControl.ContentProperty, "S.Interface.YouHaveTheLatestVersionOfTheApplication");

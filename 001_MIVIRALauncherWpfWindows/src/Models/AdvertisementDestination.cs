@@ -1,0 +1,7 @@
+namespace MIVIRA.Launcher.Wpf.Models
+{
+    public enum AdvertisementDestination
+    {
+        Launcher
+    }
+}

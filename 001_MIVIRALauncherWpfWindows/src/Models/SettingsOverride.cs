@@ -1,0 +1,8 @@
+namespace MIVIRA.Launcher.Wpf.Models
+{
+    public class SettingsOverride
+    {
+        public bool DebugMode { get; set; }
+        public bool PatcherUpdaterSafeMode { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MIVIRA.Launcher.Wpf.WebServiceObjects
+{
+    public class Contractor
+    {
+        public string KodSkid { get; set; }
+        public string Skrot { get; set; }
+    }
+}
