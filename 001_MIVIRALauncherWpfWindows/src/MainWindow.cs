@@ -163,8 +163,24 @@ namespace MIVIRA.Launcher.Wpf.Windows
             SlideImage.Dispatcher.Invoke(async () =>
             {
                 ContentSlide contentSlide = _contentSlides[_slideNumber];
-                SlideImage.Source = await contentSlide.Image.Value;
-                SlideGrid.Cursor = String.IsNullOrEmpty(contentSlide.Link) ? Cursors.Arrow : Cursors.Hand;
+
+                try
+                {
+                    var image = await contentSlide.Image.Value;
+
+                    // Another slide was shown while this one was loading.
+                    if (contentSlide != _contentSlides.ElementAtOrDefault(_slideNumber))
+                    {
+                        return;
+                    }
+
+                    SlideImage.Source = image;
+                    SlideGrid.Cursor = String.IsNullOrEmpty(contentSlide.Link) ? Cursors.Arrow : Cursors.Hand;
+                }
+                catch (Exception e)
+                {
+                    _context.Logger.Error(e, "Could not load the content slide image.");
+                }
             });
         }
 

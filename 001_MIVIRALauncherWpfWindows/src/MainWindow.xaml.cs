@@ -814,11 +814,14 @@ namespace MIVIRA.Launcher.Wpf.Windows
 
         private void StartOAuthProcess()
         {
-            Login.StartLoginProcess(OpenIdLoginRequest, OAuthCallback, _context.Logger, () =>
+            Login.StartLoginProcess(OpenIdLoginRequest, OAuthCallback, _context.Logger, async () =>
             {
                 var launcherSetupVersionUrl = ConfigurationManager.AppSettings["LauncherSetupVersionAdress"];
 
-                return ApplicationUpdate(new HttpClient(), launcherSetupVersionUrl, true, false);
+                using (var client = new HttpClient())
+                {
+                    await ApplicationUpdate(client, launcherSetupVersionUrl, true, false);
+                }
             });
         }
 
@@ -894,7 +897,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
 
                             if (_forceStartApp)
                             {
-                                StartApp();
+                                this.Dispatcher.Invoke(StartApp);
                             }
 
                             break;
