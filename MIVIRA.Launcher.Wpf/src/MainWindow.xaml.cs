@@ -60,7 +60,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
         private TimeSpan _updateRequestEvery;
         private bool _updatingProcessAlreadyRunning;
         private bool _updateAppAlreadyRunning;
-        private readonly ImageSource _anonumousUserAvatar;
+        private readonly ImageSource _anonymousUserAvatar;
         private TimeSpan _checkForMaintenanceContentRequestEvery;
         private TimeSpan _checkForApplicationUpdatesEvery;
         private bool _forceStartApp;
@@ -101,7 +101,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
             ClientService.UserAuthenticated += OnUserAuthenticated;
             ClientService.UserLoggedOut += OnUserLoggedOut;
 
-            _anonumousUserAvatar = UserAvatarImage.Source;
+            _anonymousUserAvatar = UserAvatarImage.Source;
             Task.Run(InitializeUpdateProcess);
             // Content
             Task.Run(RefillContentSlidesForCurrentCulture);
@@ -960,7 +960,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
 
             this.Dispatcher.Invoke(new Action(() =>
             {
-                UserAvatarImage.Source = _anonumousUserAvatar;
+                UserAvatarImage.Source = _anonymousUserAvatar;
                 UserTextBox.Text = null;
             }));
 
