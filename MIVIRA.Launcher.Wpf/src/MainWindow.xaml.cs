@@ -1058,7 +1058,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
             Process.Start(OpenIdRequest);
         }
         
-        private void CloseButton_OnClickWindow_OnClick(object sender, RoutedEventArgs e)
+        private void CloseButton_OnClick(object sender, RoutedEventArgs e)
         {
             Close();
         }
