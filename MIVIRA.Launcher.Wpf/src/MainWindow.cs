@@ -186,7 +186,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
 
         private void SlideRadioButton_Checked(object sender, RoutedEventArgs e)
         {
-            var slideRadioButtonNumber = _slideRadioButtonsList.FindIndex(item => Equals(item, sender as System.Windows.Controls.RadioButton));
+            var slideRadioButtonNumber = _slideRadioButtonsList.FindIndex(item => Equals(item, sender));
 
             if (slideRadioButtonNumber == _slideNumber)
             {

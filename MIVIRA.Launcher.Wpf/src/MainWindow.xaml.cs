@@ -113,7 +113,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
 
         private ILauncherSettings CreateSettings()
         {
-            _launcherExecutableName = $"Expert 2.0";
+            _launcherExecutableName = "Expert 2.0";
             _appName = "Designer";
             _appExecutableName = $"{_appName}.exe";
             _launchAnywayOnError = false;
@@ -126,7 +126,7 @@ namespace MIVIRA.Launcher.Wpf.Windows
             _updatingProcessAlreadyRunning = false;
 
             if (NotificationManager.AreNotificationsSupported)
-                _notificationManager = new NotificationManager($"{_launcherExecutableName}");
+                _notificationManager = new NotificationManager(_launcherExecutableName);
 
             var remoteUrl = ConfigurationManager.AppSettings["LauncherAdress"];
 
